@@ -233,6 +233,7 @@ public class Manager : MonoBehaviour
 	void Start () {
 		GvrViewer.Instance.SetScreenSize (NativeGetScreenWidth (), NativeGetScreenHeight ());
 		StartCoroutine (DoOnPlayerInit());
+		StartCoroutine (DoStartDelay());
 	}
 	
 	/// <summary>

@@ -70,6 +70,8 @@ public class VideoInfo
 
 public class PlayerUIController : MonoBehaviour {
 
+	public enum VIEW_MODE { MONOSCOPIC = 1 }
+
 	bool controlDisappeared = false;
 	public PlayerPlayPauseButton buttonPlayPause = null;
 	public Slider progress = null;
@@ -462,6 +464,8 @@ public class PlayerUIController : MonoBehaviour {
 	public int GetCurrentDuration() {
 		return playerCtrl.GetDuration ();
 	}
+
+	public void ToggleViewMode(VIEW_MODE mode) { ToggleViewMode((int)mode); }
 
 	//mode 0: toggle, mode 1: 2D, mode 2: VR
 	public void ToggleViewMode(int mode = 0 ){

@@ -16,8 +16,7 @@ namespace talvirel
 		}
 		
 		/// <summary>
-		/// Negates the scale on each call, so two calls restore it. Only X and Z are handled; Y
-		/// leaves the scale unchanged.
+		/// Negates the scale on the chosen axis on each call, so two calls restore it.
 		/// </summary>
 		public void DoFlip()
 		{
@@ -27,6 +26,10 @@ namespace talvirel
 			{
 			case Axis.X:
 				_t.localScale = new Vector3(_t.localScale.x * -1, _t.localScale.y, _t.localScale.z);
+				break;
+
+			case Axis.Y:
+				_t.localScale = new Vector3(_t.localScale.x, _t.localScale.y * -1, _t.localScale.z);
 				break;
 				
 			case Axis.Z:
