@@ -159,7 +159,7 @@ public class PlayerScene
 		var overlayVR = uiVR.AddComponent<PlayerVRUI>();
 		overlayVR.ActiveInVRMode = true;
 		var controls = Node("Controls", uiVR);
-		overlayVR.controllerCanvas = controls.AddComponent<CanvasGroup>();
+		overlayVR.controllerCanvas = Hidden(controls);
 		controls.AddComponent<SphereTransform>().distance = 250;
 		controls.transform.localPosition = new Vector3(0, 0, 250);
 		overlayVR.buttonPlayPause = PlayPause(GazeButton("PlayPauseVR", controls), play, pause);
@@ -186,7 +186,7 @@ public class PlayerScene
 		overlayVR.durationTime = Node<Text>("DurationVR", controls);
 		overlayVR.nextProgress = SliderNode("NextProgressVR", controls);
 		var actions = Node("Actions", uiVR);
-		overlayVR.actionCanvas = actions.AddComponent<CanvasGroup>();
+		overlayVR.actionCanvas = Hidden(actions);
 		actions.AddComponent<SphereTransform>().distance = 250;
 		actions.transform.localPosition = new Vector3(0, 0, 250);
 		GazeButton("ShowControlsVR", actions).onClick.AddListener(overlayVR.ShowActionButtonClick);
@@ -215,6 +215,14 @@ public class PlayerScene
 		// The overlays stay off: the player turns on the one for the VR mode.
 		foreach (var root in roots)
 			if (root != ui2D && root != uiVR) root.SetActive(true);
+	}
+
+	static CanvasGroup Hidden(GameObject panel)
+	{
+		var group = panel.AddComponent<CanvasGroup>();
+		group.alpha = 0;
+		group.blocksRaycasts = false;
+		return group;
 	}
 
 	static Material Lit(string name)
