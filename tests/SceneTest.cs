@@ -39,7 +39,8 @@ public abstract class SceneTest
 		scene.Frame();
 	}
 
-	protected int Calls(string call) => Regex.Matches(output.ToString(), Regex.Escape("host: " + call)).Count;
+	protected string Output => output.ToString();
+	protected int Calls(string call) => Regex.Matches(Output, Regex.Escape("host: " + call)).Count;
 	protected T Get<T>(string name) => scene.Get<T>(name);
 	protected bool Active(string name) => scene[name].activeInHierarchy;
 	protected string Text(string name) => Get<Text>(name).text;
