@@ -323,7 +323,6 @@ namespace UnityEngine
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-		public override string ToString() => $"({x:0.##}, {y:0.##})";
 	}
 
 	public struct Vector3
@@ -472,7 +471,6 @@ namespace UnityEngine
 		public static bool operator !=(Color x, Color y) => !(x == y);
 		public override bool Equals(object other) => other is Color c && this == c;
 		public override int GetHashCode() => (r, g, b, a).GetHashCode();
-		public override string ToString() => $"({r:0.##}, {g:0.##}, {b:0.##}, {a:0.##})";
 	}
 
 	public struct Rect
