@@ -97,7 +97,6 @@ public class PlayerScene
 		player.leftSphere = Sphere("LeftSphere", playerObject, player.normalMaterial, out player.leftSphereRenderer);
 		player.rightSphere = Sphere("RightSphere", playerObject, player.normalMaterial, out player.rightSphereRenderer);
 		video.m_TargetMaterial = new[] { player.leftSphere.gameObject, player.rightSphere.gameObject };
-		player.headTransform = head.transform;
 
 		// The flat overlay.
 		var ui2D = Node("2DUI", null);
