@@ -339,10 +339,15 @@ public class PlayerScene
 		var group = go.GetComponent<CanvasGroup>();
 		if (group != null) text.Append($" alpha={group.alpha:0.00}").Append(group.blocksRaycasts ? "" : " (no raycasts)");
 		var image = go.GetComponent<Image>();
-		if (image != null) text.Append(" image").Append(image.sprite != null ? "=" + image.sprite.name : "").Append(image.fillAmount < 1 ? $" fill={image.fillAmount:0.00}" : "").Append(image.raycastTarget ? "" : " (no raycast)");
+		if (image != null) text.Append(" image").Append(image.sprite != null ? "=" + image.sprite.name : "").Append(image.fillAmount < 1 ? $" fill={image.fillAmount:0.00}" : "").Append(image.raycastTarget ? "" : " (no raycast)").Append(image.material != null ? " material=" + image.material.name : "");
+		var renderer = go.GetComponent<MeshRenderer>();
+		if (renderer != null) text.Append($" material={renderer.material.name} texture={(renderer.material.mainTexture != null ? renderer.material.mainTexture.name : "none")} color={renderer.material.GetColor("_Color").r:0.00}");
+		var layout = go.GetComponent<LayoutElement>();
+		if (layout != null) text.Append($" preferredHeight={layout.preferredHeight:0.##}");
 		var camera = go.GetComponent<Camera>();
 		if (camera != null) text.Append($" cullingMask={camera.cullingMask} clearFlags={camera.clearFlags}");
 		if (t.localRotation.eulerAngles != Vector3.zero) text.Append(" rotation=").Append(t.localRotation.eulerAngles);
+		if (t.localScale != new Vector3(1, 1, 1)) text.Append(" scale=").Append(t.localScale);
 		var video = go.GetComponent<MediaPlayerCtrl>();
 		if (video != null) text.Append($" player={video.GetCurrentState()} url=\"{video.m_strFileName}\" at {video.GetSeekPosition() / 1000f:0.0}s");
 		text.AppendLine();
