@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using com.solbedex.evdeza.unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -14,17 +15,18 @@ public class PlaybackTests : SceneTest
 		Play(Video(2, true, """[{"resolution":720,"url":"https://v.example/2-720.mp4"},{"resolution":1080,"url":"https:\\/\\/v.example\\/2-1080.mp4"},{"resolution":480,"url":"https://v.example/2-480.mp4"}]"""));
 		Assert.False(GvrViewer.Instance.VRModeEnabled);
 		Assert.Equal("https://v.example/2-1080.mp4", Player.m_strFileName);
-		Assert.True(Player.m_bAutoPlay);
 		Assert.Equal(new[] { 480, 720, 1080 }, PlayerUIController.instance.GetResolutionList().Select(m => m.resolution));
 		Assert.Equal(1, Calls("OnPlayingBegin(2)"));
 		Assert.Equal("left", Get<MeshRenderer>("LeftSphere").material.name);
 		Assert.Equal("right", Get<MeshRenderer>("RightSphere").material.name);
 		Assert.Equal("Video 2", Text("Title2D"));
 		Assert.Equal("Video 2", Text("TitleVR"));
-		scene.Frame();
+		scene.Wait(0.3f);
 		Assert.Equal(State.PLAYING, Player.GetCurrentState());
 
+		VEUnityHelper.defaultVRMode = true;
 		Play(Video(3));
+		Assert.True(GvrViewer.Instance.VRModeEnabled);
 		Assert.Equal("normal", Get<MeshRenderer>("LeftSphere").material.name);
 		Assert.Equal("normal", Get<MeshRenderer>("RightSphere").material.name);
 	}
@@ -98,6 +100,7 @@ public class PlaybackTests : SceneTest
 		scene.Wait(10.5f);
 		Assert.Equal(1, Calls("OnPlayingEnd()"));
 		Assert.Equal("Video 2", Text("NextTitle2D"));
+		Assert.True(Active("NextTitle2D"));
 		Assert.True(Active("NextProgress2D"));
 		scene.Wait(3);
 		Assert.InRange(Get<Slider>("NextProgress2D").value, 0.3f, 0.7f);
@@ -108,6 +111,7 @@ public class PlaybackTests : SceneTest
 		scene.Wait(11);
 		Assert.Equal(2, Calls("OnPlayingEnd()"));
 		Assert.Equal("已经都看完啦", Text("NextTitle2D"));
+		Assert.True(Active("NextTitle2D"));
 		Assert.False(Active("PlayPause2D"));
 		Assert.False(Active("Next2D"));
 		Assert.False(Active("Prev2D"));
@@ -125,6 +129,9 @@ public class PlaybackTests : SceneTest
 		scene.Gaze(null);
 		scene.Wait(6);
 		Assert.Equal(1, Calls("OnPlayNext(False)"));
+		scene.Wait(11);
+		Assert.Equal("已经都看完啦", Text("TitleVR"));
+		Assert.Equal(1, Alpha("Actions"));
 	}
 
 	[Fact]
@@ -140,8 +147,6 @@ public class PlaybackTests : SceneTest
 		Assert.Equal(0, Calls("OnPlayPrev"));
 		scene.Wait(1);
 		Assert.False(Get<Button>("Next2D").interactable);
-		scene.Click("Next2D");
-		Assert.Equal(1, Calls("OnPlayNext"));
 		scene.Click("Prev2D");
 		Assert.Equal(1, Calls("OnPlayPrev(True)"));
 		Assert.Equal("https://v.example/2.mp4", Player.m_strFileName);

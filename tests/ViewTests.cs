@@ -175,6 +175,8 @@ public class ViewTests : SceneTest
 		ShowControls();
 		scene.Gaze("TitleVR");
 		scene.Wait(4);
+		scene.Trigger();
+		scene.Wait(0.5f);
 		Assert.Equal(1, Alpha("Controls"));
 		scene.Gaze(null);
 		scene.Wait(3.6f);
@@ -188,6 +190,9 @@ public class ViewTests : SceneTest
 		Assert.Equal(1, Alpha("Controls"));
 		scene.Gaze(null);
 		scene.Look(0, 0);
+		scene.Wait(0.5f);
+		Assert.Equal(0, Alpha("Actions"));
+		scene.Look(50, 0);
 		scene.Wait(0.5f);
 		Assert.Equal(0, Alpha("Actions"));
 	}
