@@ -261,6 +261,7 @@ public class Player2DUI : PlayerUI
 
 		nextTitle.gameObject.SetActive(false);
 		nextProgress.gameObject.SetActive(false);
+		hasNext = false;
 	}
 	
 	/// <summary>

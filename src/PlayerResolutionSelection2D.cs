@@ -40,7 +40,7 @@ public class PlayerResolutionSelection2D : MonoBehaviour
 		}
 
 		for (int i = 0; i < resolutionList.Count; i++) {
-			if (i >= allItems.Length)
+			if (j >= allItems.Length)
 				continue;
 			if(resolutionList[i].name == "local")
 				continue;
@@ -70,10 +70,10 @@ public class PlayerResolutionSelection2D : MonoBehaviour
 		ChangeResolutionSelect (res);
 		opened = false;
 		
-		// A non-negative y is the shown position. Shifting by the panel's own height moves it to
-		// the hidden position, so the panel always starts closed.
+		// y 0 is the shown position and the panel's own height the hidden one. A panel below the
+		// hidden position is shifted up by that height, so the panel always starts closed.
 		tempVector = panel.anchoredPosition;
-		if (tempVector.y >= 0) {
+		if (tempVector.y < panel.rect.size.y) {
 			tempVector.y += panel.rect.size.y;
 			panel.anchoredPosition = tempVector;
 		}
@@ -81,7 +81,7 @@ public class PlayerResolutionSelection2D : MonoBehaviour
 	
 	void OnDisable() {
 		tempVector = panel.anchoredPosition;
-		if (tempVector.y >= 0) {
+		if (tempVector.y < panel.rect.size.y) {
 			tempVector.y += panel.rect.size.y;
 			panel.anchoredPosition = tempVector;
 		}

@@ -216,12 +216,15 @@ public class PlayerUIController : MonoBehaviour {
 			
 			if (newState == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING) {
 				// The saved position is applied only once the new stream reaches PLAYING, since
-				// seeking before that point is not done here.
+				// seeking before that point is not done here. A reload from position zero has nothing
+				// to seek but still waits here to unfreeze the texture.
 				if (reseekPos > 0) {
 					playerCtrl.SeekTo(reseekPos);
 					Debug.Log ("Reseek to: " + reseekPos);
 					changingRes = true;
 					reseekPos = 0;
+				} else if (playerCtrl.m_bPauseUpdateTexture) {
+					changingRes = true;
 				}
 			}
 

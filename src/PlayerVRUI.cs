@@ -440,7 +440,7 @@ public float uiIdleTime = 3f;
 	/// </summary>
 	private void TweenSphereColor(Color to, float time){
 		if(this.isActiveAndEnabled){
-			this.StopCoroutine("DoTweenSphereColor");
+			this.StopAllCoroutines();
 			this.StartCoroutine(DoTweenSphereColor(to, time));
 		}
 	}

@@ -235,9 +235,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		/// <summary>Stops this behaviour's coroutines made by the iterator method of that name.</summary>
-		public void StopCoroutine(string methodName) =>
-			Engine.coroutines.RemoveAll(c => c.owner == this && c.routine.GetType().Name.StartsWith("<" + methodName + ">"));
+		public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
 	}
 
 	public class Coroutine

@@ -51,12 +51,13 @@ public class PlaybackTests : SceneTest
 	{
 		Start();
 		string file = Path.GetTempFileName();
-		Play(Video(1, media: $$"""[{"resolution":1080,"url":"https://v.example/1.mp4"},{"resolution":0,"name":"local","url":"{{file}}"}]"""));
+		Play(Video(1, media: $$"""[{"resolution":1080,"url":"https://v.example/1.mp4"},{"resolution":0,"name":"local","url":"{{file}}"},{"resolution":480,"url":"https://v.example/480.mp4"},{"resolution":720,"url":"https://v.example/720.mp4"},{"resolution":360,"url":"https://v.example/360.mp4"}]"""));
 		scene.Wait(0.5f);
 		Assert.Equal("file://" + file, Player.m_strFileName);
 		Assert.Equal(State.PLAYING, Player.GetCurrentState());
 		Assert.False(Active("Quality2D"));
 		Assert.False(Active("Loading2D"));
+		Assert.Equal("1080p", Text("Quality3"));
 	}
 
 	[Fact]
@@ -95,7 +96,7 @@ public class PlaybackTests : SceneTest
 	[Fact]
 	public void CountsDownToTheNextVideoThenSaysAllIsWatched()
 	{
-		Start(2);
+		Start(3);
 		Play(Video(1));
 		scene.Wait(10.5f);
 		Assert.Equal(1, Calls("OnPlayingEnd()"));
@@ -104,12 +105,18 @@ public class PlaybackTests : SceneTest
 		Assert.True(Active("NextProgress2D"));
 		scene.Wait(3);
 		Assert.InRange(Get<Slider>("NextProgress2D").value, 0.3f, 0.7f);
-		scene.Wait(3.5f);
-		Assert.Equal(1, Calls("OnPlayNext(False)"));
+		scene.Click("Next2D");
+		scene.Wait(1);
+		scene.Click("Quality2D");
+		scene.Wait(7);
+		Assert.Equal(0, Calls("OnPlayNext(False)"));
 		Assert.Equal("https://v.example/2.mp4", Player.m_strFileName);
+		scene.Wait(8.5f);
+		Assert.Equal(1, Calls("OnPlayNext(False)"));
+		Assert.Equal("https://v.example/3.mp4", Player.m_strFileName);
 
 		scene.Wait(11);
-		Assert.Equal(2, Calls("OnPlayingEnd()"));
+		Assert.Equal(3, Calls("OnPlayingEnd()"));
 		Assert.Equal("已经都看完啦", Text("NextTitle2D"));
 		Assert.True(Active("NextTitle2D"));
 		Assert.False(Active("PlayPause2D"));

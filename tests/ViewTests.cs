@@ -83,6 +83,12 @@ public class ViewTests : SceneTest
 		Assert.True(Player.m_bPauseUpdateTexture);
 		scene.Wait(1.5f);
 		Assert.False(Player.m_bPauseUpdateTexture);
+
+		Play(Video(2, media: Streams));
+		PlayerUIController.instance.ChangeVideoResolution(1);
+		scene.Wait(1);
+		Assert.False(Player.m_bPauseUpdateTexture);
+		Assert.Equal("video", Get<MeshRenderer>("LeftSphere").material.mainTexture.name);
 	}
 
 	[Fact]
